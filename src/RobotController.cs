@@ -112,6 +112,26 @@ public partial class RobotController : MonoBehaviour
             OnCompleted.Invoke();
         }
     }
+    private IEnumerator RunSteps(Frame[] path)
+    {
+        var pickDrop = new PickDropHandler();
+        pickDrop.Init(armAnimator);
+        yield return pickDrop.PlayPick(this);
+        pickDrop.AttachObjToAmr(endEffector, currentObject);
+
+        SolverCCD solver = new SolverCCD { Joints = joints, EndEffector = endEffector };
+        foreach (Frame frame in path)
+        {
+            float[] angles = solver.SolveIK(frame);
+            for (int i = 0; i < joints.Length; i++)
+                joints[i].SetValue(Mathf.Lerp(joints[i].GetValue(), angles[i], applyAlpha));
+            yield return new WaitForSeconds(stepDelay);
+        }
+
+        yield return pickDrop.PlayDrop(this);
+        pickDrop.DetachObj(currentObject);
+        currentObject = null;
+    }
 
     /// <summary>
     /// Duration 0 or less skips the loop and snaps straight to the target.
