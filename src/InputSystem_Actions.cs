@@ -11,6 +11,20 @@ public partial class @InputSystem_Actions : IInputActionCollection2, IDisposable
     /// Every member below forwards to this asset, so it must be set before any of them is used.
     /// </summary>
     public InputActionAsset asset { get; }
+
+    /// <summary>
+    /// Builds the asset: the map Play with its one action, and the five control schemes.
+    /// </summary>
+    public @InputSystem_Actions()
+    {
+        asset = new InputActionAsset();
+        asset.AddActionMap("Play").AddAction("New action", "<Keyboard>/space");
+        foreach (var scheme in new[] { "Keyboard&Mouse", "Gamepad", "Touch", "Joystick", "XR" })
+            asset.AddControlScheme(scheme);
+        // Play
+        m_Play = asset.FindActionMap("Play", throwIfNotFound: true);
+        m_Play_Newaction = m_Play.FindAction("New action", throwIfNotFound: true);
+    }
     /// <summary>
     /// Empty body: the asset is neither disabled nor destroyed here.
     /// </summary>
@@ -79,6 +93,9 @@ public partial class @InputSystem_Actions : IInputActionCollection2, IDisposable
     }
 
     // Play
+    private readonly InputActionMap m_Play;
+    private List<IPlayActions> m_PlayActionsCallbackInterfaces = new List<IPlayActions>();
+    private readonly InputAction m_Play_Newaction;
     public struct PlayActions
     {
         /// <summary>
