@@ -7,6 +7,11 @@ public class RobotManager : MonoBehaviour
     public RobotController abb;
     public Robot2Controller yas;
 
+    void Start()
+    {
+        StartCoroutine(RunSequence());
+    }
+
     IEnumerator RunSequence()
     {
         IEnumerator coroutineA = abb.RunStepsExternal();
