@@ -161,7 +161,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime { get; internal set; } = FrameLoop.Step;
+        public static float deltaTime => FrameLoop.Step;
         public static float time { get; internal set; }
     }
 
