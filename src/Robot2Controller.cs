@@ -87,7 +87,9 @@ public class Robot2Controller : MonoBehaviour
         {
             // Chờ ABB theo thời gian thực
             yield return new WaitForSeconds(1f);
-            currentPhoiFromAbb = currentPhoiFromAbbA;
+            // Slot A moves up only into an empty main slot, so a queued object is kept.
+            if (currentPhoiFromAbb == null)
+                currentPhoiFromAbb = currentPhoiFromAbbA;
             Debug.Log("Đang xử lý part1 → part4" + HasPhoiAtTarget3());
         }
 

@@ -67,10 +67,12 @@ public class CellTests
     {
         RobotManager manager = CellWithoutManager();
         manager.yas.StartCoroutine(manager.yas.RunStepsExternal());
+        manager.yas.EnqueuePhoi(manager.abb.currentObject);
 
         string holding = Logged(() => FrameLoop.Run(3f));
         Assert.DoesNotContain("done2", holding);
         Assert.True(holding.Split("Đang xử lý").Length - 1 >= 2, holding);
+        Assert.Same(manager.abb.currentObject, manager.yas.currentPhoiFromAbb);
 
         manager.abb.currentObject = null;
         float released = Time.time;
