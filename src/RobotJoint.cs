@@ -83,7 +83,9 @@ public class RobotJoint
             case RotationAxis.X:
                 // Maps Unity's 0..360 euler range to -180..180; 270 becomes -90.
                 float x = euler.x > 180 ? euler.x - 360 : euler.x; // clamp -180~180
-                return x;
+                // Euler x stays in -90..90: past that, y and z read 180 and the angle is 180 - x.
+                if (euler.y > 90 && euler.y < 270) x = 180 - x;
+                return x > 180 ? x - 360 : x;
             case RotationAxis.Y:
                 float y = euler.y > 180 ? euler.y - 360 : euler.y;
                 return y;

@@ -29,6 +29,12 @@ public class PartsTests
         full.SetValue(-100f);
         Assert.Equal(260f, full.JointTransform.localEulerAngles.y, 3);
         Assert.Equal(-100f, full.GetValue(), 3);
+
+        var pitch = Joint(RobotJoint.RotationAxis.X, -180f, 180f);
+        pitch.SetValue(120f);
+        Assert.Equal(120f, pitch.GetValue(), 3);
+        pitch.SetValue(-150f);
+        Assert.Equal(-150f, pitch.GetValue(), 3);
         Assert.Equal(0f, new RobotJoint().GetValue());
     }
 
