@@ -71,7 +71,7 @@ public partial class RobotController : MonoBehaviour
             yield return new WaitForSeconds(0.2f);
             Debug.Log("End Drop");
         }
-        public void AttachObjToAmr(Transform endEffector, Transform obj)
+        public void AttachObjToArm(Transform endEffector, Transform obj)
         {
             if (endEffector == null || obj == null) return;
 
@@ -117,7 +117,7 @@ public partial class RobotController : MonoBehaviour
         var pickDrop = new PickDropHandler();
         pickDrop.Init(armAnimator);
         yield return pickDrop.PlayPick(this);
-        pickDrop.AttachObjToAmr(endEffector, currentObject);
+        pickDrop.AttachObjToArm(endEffector, currentObject);
 
         SolverCCD solver = new SolverCCD { Joints = joints, EndEffector = endEffector };
         foreach (Frame frame in path)

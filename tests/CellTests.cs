@@ -131,8 +131,8 @@ public class CellTests
         Assert.Contains("End Pick", log);
         Assert.True(Time.time - start >= 0.199f);
 
-        handler.AttachObjToAmr(effector, obj);
-        handler.AttachObjToAmr(effector, null);
+        handler.AttachObjToArm(effector, obj);
+        handler.AttachObjToArm(effector, null);
         Assert.True(Vector3.Distance(obj.position, new Vector3(1f, 0.5f, 0f)) < 1e-5f);
         effector.rotation = Quaternion.Euler(0f, 0f, 90f);
         Assert.True(Vector3.Distance(obj.position, new Vector3(0.5f, 0f, 0f)) < 1e-5f);
