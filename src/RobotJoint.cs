@@ -87,11 +87,9 @@ public class RobotJoint
                 if (euler.y > 90 && euler.y < 270) x = 180 - x;
                 return x > 180 ? x - 360 : x;
             case RotationAxis.Y:
-                float y = euler.y > 180 ? euler.y - 360 : euler.y;
-                return y;
+                return euler.y > 180 ? euler.y - 360 : euler.y;
             case RotationAxis.Z:
-                float z = euler.z > 180 ? euler.z - 360 : euler.z;
-                return z;
+                return euler.z > 180 ? euler.z - 360 : euler.z;
             default:
                 return 0f;
         }
